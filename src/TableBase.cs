@@ -1,0 +1,80 @@
+using System;
+
+using UnityEngine;
+
+
+public class TableBase: MonoBehaviour {
+	/// <summary>
+	/// Format is type:count:minLevel:maxLevel, e.g. "gold:50:3" gives count 50, levels 3 to 100.
+	/// </summary>
+	public static ItemPrice GetPrice(string cell){
+		var kv = cell.Trim().Split(':');
+		var p = new ItemPrice();
+
+		try{
+			p.typeName = kv[0];
+			p.count = 1;
+			if (kv.Length > 1){
+				p.count = int.Parse(kv[1]);
+			}
+			p.minLevel = 1;
+			if (kv.Length > 2){
+				p.minLevel = int.Parse(kv[2]);
+			}
+
+			p.maxLevel = 100;
+			if (kv.Length > 3){
+				p.maxLevel = int.Parse(kv[3]);
+			}
+
+		}catch{
+			Console.Error("Get price parse error " + cell);
+		}
+		return p;
+	}
+
+	/// <summary>
+	/// Comma-separated list, e.g. "gold:10,gem:2" gives two prices; blank text gives an empty
+	/// array.
+	/// </summary>
+	public static ItemPrice[] GetPrices(string cell){
+		if (cell.Trim() == string.Empty){
+			return new ItemPrice[]{};
+		}
+		var parts = cell.Trim().Split(',');
+		
+		var prices = new ItemPrice[parts.Length];
+
+		int i = 0;
+		foreach (var part in parts){
+
+			var price = GetPrice(part);
+			prices[i] = price;
+
+			i ++;
+		}
+
+		return prices;
+	}
+
+
+	public static string GetCell(string[] row, object column, string defaultValue = ""){
+		// A column missing from the header yields empty text, not the default, so int.Parse on it
+		// throws.
+		if (column == null) {
+			Console.Error("Column not found");
+			return string.Empty;
+		}
+		var index = (int)column;
+		if (row.Length <= index){
+			return defaultValue;
+		}
+		var result = row[index];
+		if (result == string.Empty){
+			return defaultValue;
+		}
+
+		return result;
+	}
+
+}

@@ -10,6 +10,8 @@ public static class Program
 	public static int Main(string[] args){
 		string profile = args.Length > 0 ? args[0] : "player";
 		PlayerPrefs.path = Environment.GetEnvironmentVariable("GAME_PREFS") ?? "playerprefs.json";
+		SceneBuilder.assetsURL = Environment.GetEnvironmentVariable("GAME_ASSETS_URL") ?? SceneBuilder.assetsURL;
+		SceneBuilder.tablesURL = Environment.GetEnvironmentVariable("GAME_TABLES_URL");
 		Driver.realTime = true;
 		var lines = new BlockingCollection<string>();
 		var reader = new Thread(() => {

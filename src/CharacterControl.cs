@@ -89,6 +89,7 @@ public class CharacterControl : MonoBehaviour {
 				run = false;
 			
 			move = true;
+			pathFinding = FindPath(transform.position, newPoint);
 			
 			LookAtTargetPoint(false);
 		}

@@ -157,7 +157,7 @@ public class GuiShop : GuiWindow
 		ControlMoveTarget.Enable();
 		GuiActions.ConfirmButtonHandler += OnConfirmButton;
 		GuiActions.CancelButtonHandler += OnCancelButton;
-		GuiActions.Display();
+		GuiActions.Display(true, true);
 	}
 
 	public void OnConfirmButton()

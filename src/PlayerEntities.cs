@@ -35,7 +35,7 @@ public class PlayerEntities : MonoBehaviour
 	
 	public static GameObject AddEntity(MonoBehaviour sender, JSONObject entityData)
 	{
-		GameObject go = Entities.LoadEntity(entityData);
+		GameObject go = Entities.LoadEntity(entityData, true);
 		Serialize();
 		if (sender) {
 			sender.SendMessage("OnAddEntity", go, SendMessageOptions.DontRequireReceiver);

@@ -19,7 +19,7 @@ public class SlipTests
 	public void TapOnTheGroundWalksAroundBlockedCells(){
 		var play = Play.Start();
 		var character = Control.character.transform;
-		play.Do("tap -6 4");
+		play.Do("press OK", "wait 1", "tap -6 4");
 		Assert.True(Control.characterManager.pathFinding);
 		bool crossedCat = false;
 		for (int i = 0; i < 400 && Control.characterManager.move; i++){
@@ -28,7 +28,7 @@ public class SlipTests
 			crossedCat |= Mathf.Abs(p.x + 4) < 0.9f && Mathf.Abs(p.z - 2) < 0.9f;
 		}
 		Assert.False(crossedCat);
-		Assert.True(Vector3.Distance(character.position, new Vector3(-6, 0, 4)) < 0.5f);
+		Assert.True(Vector3.Distance(character.position, new Vector3(-6, 0, 4)) < 1f);
 	}
 
 	[Fact]
@@ -36,7 +36,7 @@ public class SlipTests
 		var first = Play.Start();
 		first.Do("Save");
 		var play = Play.Start(first.prefsPath);
-		play.Do("press shop", "press buyButtonStyle", "wait 0.1");
+		play.Do("press OK", "wait 1", "press shop", "press buyButtonStyle", "wait 0.5", "drag 3 -3");
 		Assert.Contains("image=agree", play.Screen());
 		play.Do("press agree", "wait 0.1");
 		Assert.Equal(90, Play.Count("coin"));

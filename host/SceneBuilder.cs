@@ -202,7 +202,7 @@ public static class SceneBuilder
 			top.buttons[i] = new GuiTopButton { name = topNames[i], icon = Texture(topNames[i]), onIcon = Texture(topNames[i] + "_on"), offIcon = Texture(topNames[i] + "_off") };
 		}
 		GuiPart<GuiExperience>(guiObject);
-		GuiPart<GuiLoadScreen>(guiObject);
+		GuiPart<GuiLoadScreen>(guiObject).enabled = false;
 		var change = GuiPart<GuiChangeScreen>(guiObject);
 		Add<GUITexture>(change.gameObject).enabled = false;
 		Add<Animation>(change.gameObject).AddClip(new AnimationClip("switch", 0.4f), "switch");

@@ -109,6 +109,7 @@ public static class SceneBuilder
 		Manager<PlayerQuests>(order);
 		Manager<PlayerCharacterControl>(order).characterName = "character";
 		Manager<Scenes>(order).types = scenes.ToArray();
+		Manager<Assets>(order);
 		var package = Manager<AssetsPackage>(order);
 		var embedded = new List<AssetType>();
 		foreach (var prefab in entityPrefabs){

@@ -59,7 +59,9 @@ public class GameQuit : MonoBehaviour
 		Console.Log("Init Game Quit");
 
 		Flurry.Save();
-		// Waits a frame after flushing analytics and after saving, before the app closes.
+		// Waits a frame after flushing analytics and after saving, before the app closes. Started
+		// from the dialog, the first wait ends only the dialog's frame, whose window blocks saving.
+		yield return new WaitForEndOfFrame();
 		yield return new WaitForEndOfFrame();
 		GameAutosave.SaveNow();
 

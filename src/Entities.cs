@@ -124,6 +124,7 @@ public class Entities : MonoBehaviour {
 		yield return new WaitForEndOfFrame ();
 		if (playerEntitities) {
 			PlayerEntities.Serialize ();
+			PlayerEntities.OnEntityAddEvent ();
 		}
 				
 		// dispatch update event

@@ -148,7 +148,7 @@ public class GuiCraft : GuiWindow
 	{
 		display = false;
 		Entity targetEntity = Control.currentTargetEntity;
-		PlayerItems.CraftItem(this, recipeType);
+		PlayerItems.CraftItem(this, recipeType, false);
 		
 		EntityDropItem[] dropItems = new EntityDropItem[1];
 		EntityDropItem drop = new EntityDropItem();

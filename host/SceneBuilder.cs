@@ -201,7 +201,10 @@ public static class SceneBuilder
 		for (int i = 0; i < topNames.Length; i++){
 			top.buttons[i] = new GuiTopButton { name = topNames[i], icon = Texture(topNames[i]), onIcon = Texture(topNames[i] + "_on"), offIcon = Texture(topNames[i] + "_off") };
 		}
-		GuiPart<GuiExperience>(guiObject);
+		var experience = GuiPart<GuiExperience>(guiObject);
+		experience.backgroundRect = new Rect(10, 10, 260, 60);
+		experience.playerLevelRect = new Rect(20, 20, 40, 40);
+		experience.playerExperienceRect = new Rect(70, 30, 190, 20);
 		GuiPart<GuiLoadScreen>(guiObject).enabled = false;
 		var change = GuiPart<GuiChangeScreen>(guiObject);
 		Add<GUITexture>(change.gameObject).enabled = false;
@@ -390,6 +393,7 @@ public static class SceneBuilder
 				boat.skyStorm = MaterialOf("sky_storm");
 				break;
 			case "dragon":
+				entity.spawnPointName = "DragonSpawn";
 				Child(go, "DragonSit", new Vector3(0, 1, 0));
 				Add<Animation>(go).AddClip(new AnimationClip("fly", 1f) { wrapMode = WrapMode.Loop }, "fly");
 				var fly = Add<DragonFly>(go);

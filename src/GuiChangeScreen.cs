@@ -30,6 +30,7 @@ public class GuiChangeScreen : MonoBehaviour
 		instance.animation["switch"].time = 0;
 		instance.animation["switch"].speed = 1;
 		instance.animation.Play("switch");
+		play = true;
 	}
 	
 	/// <summary>
@@ -42,6 +43,7 @@ public class GuiChangeScreen : MonoBehaviour
 		instance.animation["switch"].time = instance.animation["switch"].length;
 		instance.animation["switch"].speed = -1;
 		instance.animation.Play("switch");
+		play = true;
 
         Camera.main.GetComponent<IsoCameraZoom>().lerpZoom = 150;
 	}

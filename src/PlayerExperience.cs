@@ -18,7 +18,7 @@ public class PlayerExperience : MonoBehaviour
 	
 	public static int GetLevel(int experience)
 	{
-		int level = 0;
+		int level = instance.types.Length;
 		for (int i = 0; i < instance.types.Length; i++) {
 			if (instance.types[i].experience > experience) {
 				level = i;

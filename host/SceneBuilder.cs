@@ -430,9 +430,19 @@ public static class SceneBuilder
 				var onQuest = Add<ChangeStateOnQuest>(go);
 				onQuest.requiredQuestName = "MAIN_1_NEST";
 				onQuest.stateName = "disable";
+				go.GetComponent<EntityView>().visibleStateName = "wreckage";
 				break;
 			case "tree":
 				Add<RandomDiffuse>(go).colors = new[] { new Color(0.2f, 0.6f, 0.2f), new Color(0.3f, 0.7f, 0.1f), new Color(0.1f, 0.5f, 0.3f) };
+				var treeAnimation = Add<Animation>(go);
+				var treeView = go.GetComponent<EntityView>().viewStates[0];
+				treeView.updateAnimations = true;
+				treeView.startAnimation = new AnimationClip("tree_start", 1f) { wrapMode = WrapMode.Loop };
+				treeView.waitAnimation = new AnimationClip("tree_wait", 1f) { wrapMode = WrapMode.Loop };
+				treeView.endAnimation = new AnimationClip("tree_end", 1f) { wrapMode = WrapMode.Loop };
+				foreach (var clip in new[] { treeView.startAnimation, treeView.waitAnimation, treeView.endAnimation }){
+					treeAnimation.AddClip(clip, clip.name);
+				}
 				break;
 			case "palm":
 				var fruit = Child(go, "coconuts", new Vector3(0, 1.5f, 0));

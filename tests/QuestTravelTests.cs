@@ -140,7 +140,7 @@ public class QuestTravelTests
 		Assert.NotNull(Play.Find("cat"));
 		RealWait(play, 6.2f);
 		Assert.Equal("ready", State("boat"));
-		play.Do("press Complete", "wait 3");
+		play.Do("wait 2", "press Complete", "wait 3");
 		Assert.True(Quest("ISLAND_1_BOAT").completed);
 		play.Do("press OK", "wait 1", "tap boat", "wait 0.5", "tap boat", "wait 8");
 		Assert.Null(Camera.main);

@@ -140,11 +140,6 @@ public class JSONObject
 		return sb.ToString();
 	}
 
-	public override string ToString()
-	{
-		return print();
-	}
-
 	void Print(StringBuilder sb)
 	{
 		switch (type) {

@@ -9,35 +9,17 @@ namespace UnityEngine
 {
 	public enum SystemLanguage
 	{
-		Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch,
-		English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic,
-		Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese,
-		Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish,
-		Ukrainian, Vietnamese, Unknown
+		English = 10
 	}
 
 	public static class Application
 	{
 		/// <summary>English; a test may set another.</summary>
 		public static SystemLanguage systemLanguage = SystemLanguage.English;
-		static int level;
-
-		public static bool isEditor {
-			get { return false; }
-		}
-
-		public static int loadedLevel {
-			get { return level; }
-		}
 
 		/// <summary>At the end of this frame the scene is cleared and Engine.sceneBuilder builds it again.</summary>
 		public static void LoadLevel(int index){
-			level = index;
 			Engine.pendingLevel = index;
-		}
-
-		public static void LoadLevel(string name){
-			LoadLevel(0);
 		}
 
 		/// <summary>Saves PlayerPrefs; the run ends after this frame.</summary>

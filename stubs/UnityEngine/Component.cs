@@ -11,9 +11,8 @@ namespace UnityEngine
 
 		public GameObject gameObject { get { return owner; } }
 		public Transform transform { get { return owner.transform; } }
-		public string tag { get { return owner.tag; } set { owner.tag = value; } }
+		public string tag { get { return owner.tag; } }
 
-		public Component GetComponent(Type type){ return owner.GetComponent(type); }
 		public T GetComponent<T>() where T : Component { return owner.GetComponent<T>(); }
 		public T GetComponentInChildren<T>() where T : Component { return owner.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : Component { return owner.GetComponentsInChildren<T>(includeInactive); }
@@ -28,10 +27,6 @@ namespace UnityEngine
 
 		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver){
 			owner.BroadcastMessage(methodName, parameter, options);
-		}
-
-		public void BroadcastMessage(string methodName, SendMessageOptions options){
-			owner.BroadcastMessage(methodName, null, options);
 		}
 
 		public Renderer renderer { get { return owner.renderer; } }
@@ -56,27 +51,8 @@ namespace UnityEngine
 			return Engine.StartCoroutine(this, routine, null);
 		}
 
-		public Coroutine StartCoroutine(string methodName, object value = null){
-			var method = GetType().GetMethod(methodName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
-			var routine = (IEnumerator)method.Invoke(this, method.GetParameters().Length == 0 ? null : new object[] { value });
-			return Engine.StartCoroutine(this, routine, methodName);
-		}
-
 		public void StopCoroutine(string methodName){
 			Engine.StopCoroutines(this, methodName);
-		}
-
-		public void StopAllCoroutines(){
-			Engine.StopCoroutines(this, null);
-		}
-
-		public void Invoke(string methodName, float time){
-			StartCoroutine(InvokeLater(methodName, time));
-		}
-
-		IEnumerator InvokeLater(string methodName, float time){
-			yield return new WaitForSeconds(time);
-			SendMessage(methodName, SendMessageOptions.DontRequireReceiver);
 		}
 
 		public static void print(object message){

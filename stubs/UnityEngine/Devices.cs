@@ -6,27 +6,13 @@ namespace UnityEngine
 {
 	public enum KeyCode
 	{
-		None = 0,
-		Backspace = 8,
-		Tab = 9,
-		Return = 13,
-		Escape = 27,
-		Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		Delete = 127,
-		UpArrow = 273,
-		DownArrow = 274,
-		RightArrow = 275,
-		LeftArrow = 276,
-		Menu = 319
+		Escape = 27
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Moved }
 
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position;
 		public TouchPhase phase;
 	}
@@ -93,10 +79,6 @@ namespace UnityEngine
 			return keys.Contains(key);
 		}
 
-		public static bool GetKeyDown(KeyCode key){
-			return keys.Contains(key);
-		}
-
 		public static int touchCount {
 			get { return 0; }
 		}
@@ -112,11 +94,9 @@ namespace UnityEngine
 		public float fieldOfView = 60f;
 		public float nearClipPlane = 0.3f;
 		public float farClipPlane = 1000f;
-		public float depth;
 
 		public float far {
 			get { return farClipPlane; }
-			set { farClipPlane = value; }
 		}
 
 		/// <summary>The first enabled camera on an active scene object tagged MainCamera.</summary>
@@ -173,13 +153,10 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		internal Vector3 hitPoint;
-		internal Vector3 hitNormal;
 		internal float hitDistance;
 		internal Collider hitCollider;
 
 		public Vector3 point { get { return hitPoint; } }
-		public Vector3 normal { get { return hitNormal; } }
-		public float distance { get { return hitDistance; } }
 		public Collider collider { get { return hitCollider; } }
 		public Transform transform { get { return hitCollider != null ? hitCollider.transform : null; } }
 	}
@@ -213,9 +190,8 @@ namespace UnityEngine
 				Vector3 min, max;
 				c.WorldBox(out min, out max);
 				float t;
-				Vector3 normal;
-				if (Slab(ray.origin, ray.direction, min, max, out t, out normal) && t <= distance){
-					hits.Add(new RaycastHit { hitPoint = ray.GetPoint(t), hitNormal = normal, hitDistance = t, hitCollider = c });
+				if (Slab(ray.origin, ray.direction, min, max, out t) && t <= distance){
+					hits.Add(new RaycastHit { hitPoint = ray.GetPoint(t), hitDistance = t, hitCollider = c });
 				}
 			}
 			hits.Sort((a, b) => a.hitDistance.CompareTo(b.hitDistance));
@@ -227,12 +203,10 @@ namespace UnityEngine
 		}
 
 		/// <summary>Ray against an axis-aligned box: the entry distance, which must not be behind the origin.</summary>
-		static bool Slab(Vector3 origin, Vector3 direction, Vector3 min, Vector3 max, out float enter, out Vector3 normal){
+		static bool Slab(Vector3 origin, Vector3 direction, Vector3 min, Vector3 max, out float enter){
 			enter = float.NegativeInfinity;
 			float exit = float.PositiveInfinity;
 			int enterAxis = -1;
-			float enterSign = 0f;
-			normal = Vector3.zero;
 			for (int i = 0; i < 3; i++){
 				float o = Axis(origin, i), d = Axis(direction, i), lo = Axis(min, i), hi = Axis(max, i);
 				if (Math.Abs(d) < 1e-9f){
@@ -246,14 +220,12 @@ namespace UnityEngine
 				if (near > enter){
 					enter = near;
 					enterAxis = i;
-					enterSign = d > 0f ? -1f : 1f;
 				}
 				exit = Math.Min(exit, farT);
 			}
 			if (enterAxis < 0 || enter > exit || enter < 0f){
 				return false;
 			}
-			normal = new Vector3(enterAxis == 0 ? enterSign : 0f, enterAxis == 1 ? enterSign : 0f, enterAxis == 2 ? enterSign : 0f);
 			return true;
 		}
 	}

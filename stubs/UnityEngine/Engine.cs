@@ -44,7 +44,6 @@ namespace UnityEngine
 		public static float time;
 		public static float timeSinceLevelLoad;
 		public static int frameCount;
-		public static float timeScale = 1f;
 	}
 
 	/// <summary>
@@ -308,14 +307,6 @@ namespace UnityEngine
 			Time.frameCount = 0;
 			quitRequested = false;
 			pendingLevel = -1;
-		}
-
-		/// <summary>Runs frames for the given game time.</summary>
-		public static void Run(float seconds){
-			int frames = Mathf.CeilToInt(seconds / Time.deltaTime);
-			for (int i = 0; i < frames && !quitRequested; i++){
-				Frame();
-			}
 		}
 	}
 }

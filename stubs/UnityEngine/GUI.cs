@@ -4,31 +4,19 @@ using System.Text;
 
 namespace UnityEngine
 {
-	public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
+	public enum ScaleMode { ScaleToFit = 2 }
 
 	[System.Serializable]
 	public class RectOffset
 	{
 		public int left;
 		public int right;
-		public int top;
-		public int bottom;
-	}
-
-	[System.Serializable]
-	public class GUIStyleState
-	{
-		public Texture2D background;
-		public Color textColor;
 	}
 
 	[System.Serializable]
 	public class GUIStyle
 	{
 		public string name = "";
-		public GUIStyleState normal = new GUIStyleState();
-		public GUIStyleState hover = new GUIStyleState();
-		public GUIStyleState active = new GUIStyleState();
 		public RectOffset padding = new RectOffset();
 		public float fixedWidth;
 		public float fixedHeight;
@@ -40,9 +28,7 @@ namespace UnityEngine
 
 	public class GUISkin
 	{
-		public string name = "";
 		public GUIStyle[] customStyles = new GUIStyle[0];
-		public GUIStyle box = new GUIStyle("box");
 		public GUIStyle button = new GUIStyle("button");
 		public GUIStyle label = new GUIStyle("label");
 		public GUIStyle window = new GUIStyle("window");
@@ -291,11 +277,6 @@ namespace UnityEngine
 		public static void Label(Texture image, GUIStyle style, params GUILayoutOption[] options)
 		{
 			GUI.Record("label", "", image, style);
-		}
-
-		public static void Label(GUIContent content, params GUILayoutOption[] options)
-		{
-			Label(content, GUI.skin.label, options);
 		}
 
 		public static void Label(GUIContent content, GUIStyle style, params GUILayoutOption[] options)

@@ -17,9 +17,6 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public int layer;
 
-		public GameObject() : this("New Game Object"){
-		}
-
 		public GameObject(string name) : this(name, Engine.buildingAssets){
 		}
 
@@ -71,11 +68,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool active {
-			get { return activeInHierarchy; }
-			set { SetActive(value); }
-		}
-
 		/// <summary>True while the object is a prefab (an asset) and not part of the scene.</summary>
 		internal bool InScene {
 			get { return !destroyed && !ownTransform.root.gameObject.isAsset; }
@@ -119,15 +111,6 @@ namespace UnityEngine
 			return (T)GetComponent(typeof(T));
 		}
 
-		public Component GetComponent(string type){
-			foreach (var c in components){
-				if (!c.destroyed && c.GetType().Name == type){
-					return c;
-				}
-			}
-			return null;
-		}
-
 		public T GetComponentInChildren<T>() where T : Component {
 			foreach (var c in GetComponentsInChildren<T>()){
 				return c;
@@ -169,10 +152,6 @@ namespace UnityEngine
 			if (!Broadcast(this, methodName, parameter) && options == SendMessageOptions.RequireReceiver){
 				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
 			}
-		}
-
-		public void BroadcastMessage(string methodName, SendMessageOptions options){
-			BroadcastMessage(methodName, null, options);
 		}
 
 		static bool Broadcast(GameObject go, string methodName, object parameter){

@@ -4,22 +4,10 @@ namespace UnityEngine {
 		public const float PI = 3.14159274f;
 		public const float Deg2Rad = PI / 180f;
 		public const float Rad2Deg = 180f / PI;
-		public static readonly float Epsilon = float.Epsilon;
 
 		public static float Abs(float f) { return System.Math.Abs(f); }
-		public static int Abs(int value) { return System.Math.Abs(value); }
-		public static float Min(float a, float b) { return a < b ? a : b; }
-		public static int Min(int a, int b) { return a < b ? a : b; }
-		public static float Max(float a, float b) { return a > b ? a : b; }
-		public static int Max(int a, int b) { return a > b ? a : b; }
 
 		public static float Clamp(float value, float min, float max) {
-			if (value < min) return min;
-			if (value > max) return max;
-			return value;
-		}
-
-		public static int Clamp(int value, int min, int max) {
 			if (value < min) return min;
 			if (value > max) return max;
 			return value;
@@ -29,28 +17,12 @@ namespace UnityEngine {
 		public static float Lerp(float from, float to, float t) { return from + (to - from) * Clamp01(t); }
 
 		public static float Floor(float f) { return (float)System.Math.Floor(f); }
-		public static int FloorToInt(float f) { return (int)System.Math.Floor(f); }
 		// System.Math.Round rounds halves to even, as Unity's does.
 		public static float Round(float f) { return (float)System.Math.Round(f); }
 		public static int RoundToInt(float f) { return (int)System.Math.Round(f); }
-		public static float Ceil(float f) { return (float)System.Math.Ceiling(f); }
 		public static int CeilToInt(float f) { return (int)System.Math.Ceiling(f); }
 
 		public static float Pow(float f, float p) { return (float)System.Math.Pow(f, p); }
-		public static float Sqrt(float f) { return (float)System.Math.Sqrt(f); }
-		public static float Sin(float f) { return (float)System.Math.Sin(f); }
-		public static float Cos(float f) { return (float)System.Math.Cos(f); }
 		public static float Atan2(float y, float x) { return (float)System.Math.Atan2(y, x); }
-
-		public static bool Approximately(float a, float b) {
-			return Abs(b - a) < Max(1E-06f * Max(Abs(a), Abs(b)), Epsilon * 8f);
-		}
-
-		public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
-
-		public static float MoveTowards(float current, float target, float maxDelta) {
-			if (Abs(target - current) <= maxDelta) return target;
-			return current + Sign(target - current) * maxDelta;
-		}
 	}
 }

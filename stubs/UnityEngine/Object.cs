@@ -65,12 +65,6 @@ namespace UnityEngine
 			Engine.ScheduleDestroy(obj, t);
 		}
 
-		public static void DestroyImmediate(Object obj){
-			if (!IsNull(obj)){
-				Engine.DestroyNow(obj);
-			}
-		}
-
 		public static Object[] FindObjectsOfType(Type type){
 			var found = new List<Object>();
 			foreach (var go in Engine.SceneObjects()){
@@ -93,24 +87,12 @@ namespace UnityEngine
 			return result;
 		}
 
-		public static T FindObjectOfType<T>() where T : Object {
-			var all = FindObjectsOfType(typeof(T));
-			return all.Length > 0 ? (T)all[0] : null;
-		}
-
-		public static Object Instantiate(Object original){
-			return Cloner.Clone(original, null, null);
-		}
-
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation){
 			return Cloner.Clone(original, position, rotation);
 		}
 
 		public static T Instantiate<T>(T original) where T : Object {
 			return (T)Cloner.Clone(original, null, null);
-		}
-
-		public static void DontDestroyOnLoad(Object target){
 		}
 	}
 

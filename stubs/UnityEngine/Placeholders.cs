@@ -27,8 +27,6 @@ namespace UnityEngine
 		List<Vector2> offsets = new List<Vector2>();
 		List<string> scaleNames = new List<string>();
 		List<Vector2> scales = new List<Vector2>();
-		List<string> colorNames = new List<string>();
-		List<Color> colors = new List<Color>();
 
 		public Material(){
 		}
@@ -41,8 +39,6 @@ namespace UnityEngine
 			offsets = new List<Vector2>(source.offsets);
 			scaleNames = new List<string>(source.scaleNames);
 			scales = new List<Vector2>(source.scales);
-			colorNames = new List<string>(source.colorNames);
-			colors = new List<Color>(source.colors);
 		}
 
 		static void Put<T>(List<string> names, List<T> values, string propertyName, T value){
@@ -79,13 +75,7 @@ namespace UnityEngine
 		public void SetColor(string propertyName, Color value){
 			if (propertyName == "_Color"){
 				color = value;
-			}else{
-				Put(colorNames, colors, propertyName, value);
 			}
-		}
-
-		public Color GetColor(string propertyName){
-			return propertyName == "_Color" ? color : Get(colorNames, colors, propertyName, Color.white);
 		}
 	}
 
@@ -93,15 +83,8 @@ namespace UnityEngine
 	{
 		public string text = string.Empty;
 
-		public TextAsset(){
-		}
-
 		public TextAsset(string text){
 			this.text = text;
-		}
-
-		public override string ToString(){
-			return text;
 		}
 	}
 
@@ -146,9 +129,6 @@ namespace UnityEngine
 	{
 		float clipLength;
 
-		public AudioClip(){
-		}
-
 		public AudioClip(string name, float length){
 			this.name = name;
 			clipLength = length;
@@ -156,29 +136,15 @@ namespace UnityEngine
 
 		public float length {
 			get { return clipLength; }
-			set { clipLength = value; }
 		}
 	}
 
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1f;
-		public bool loop;
-		public bool mute;
-		public AudioClip lastOneShot;
 		bool playing;
 		float startClock;
 		float position;
-
-		public bool isPlaying {
-			get {
-				if (!playing || clip == null){
-					return false;
-				}
-				return loop || Position() < clip.length;
-			}
-		}
 
 		float Position(){
 			return position + Math.Max(0f, Time.time - startClock);
@@ -203,17 +169,7 @@ namespace UnityEngine
 			}
 		}
 
-		public void Stop(){
-			playing = false;
-			position = 0f;
-		}
-
 		public void PlayOneShot(AudioClip clip){
-			lastOneShot = clip;
-		}
-
-		public void PlayOneShot(AudioClip clip, float volumeScale){
-			lastOneShot = clip;
 		}
 	}
 
@@ -224,14 +180,12 @@ namespace UnityEngine
 
 	public class GUITexture : Behaviour
 	{
-		public Texture texture;
 	}
 
 	public enum WrapMode
 	{
 		Default = 0,
 		Once = 1,
-		Clamp = 1,
 		Loop = 2,
 		PingPong = 4,
 		ClampForever = 8
@@ -242,9 +196,6 @@ namespace UnityEngine
 		float clipLength;
 		public WrapMode wrapMode;
 
-		public AnimationClip(){
-		}
-
 		public AnimationClip(string name, float length){
 			this.name = name;
 			clipLength = length;
@@ -252,7 +203,6 @@ namespace UnityEngine
 
 		public float length {
 			get { return clipLength; }
-			set { clipLength = value; }
 		}
 	}
 
@@ -323,13 +273,7 @@ namespace UnityEngine
 			}
 		}
 
-		public float normalizedTime {
-			get { return length > 0f ? time / length : 0f; }
-			set { time = value * length; }
-		}
-
 		public float speed {
-			get { return stateSpeed; }
 			set {
 				float t = time;
 				baseTime = t;
@@ -360,7 +304,6 @@ namespace UnityEngine
 	/// </summary>
 	public class Animation : Behaviour
 	{
-		public AnimationClip clip;
 		List<AnimationState> states = new List<AnimationState>();
 		WrapMode mode = WrapMode.Default;
 
@@ -385,9 +328,6 @@ namespace UnityEngine
 				states[i] = state;
 			}else{
 				states.Add(state);
-			}
-			if (this.clip == null){
-				this.clip = clip;
 			}
 		}
 
@@ -421,18 +361,6 @@ namespace UnityEngine
 		public bool IsPlaying(string name){
 			var s = this[name];
 			return s != null && s.enabled;
-		}
-
-		public bool Play(){
-			if (clip == null){
-				return false;
-			}
-			foreach (var s in states){
-				if (s.clip == clip){
-					return Play(s.name);
-				}
-			}
-			return Play(clip.name);
 		}
 
 		public bool Play(string animation){
@@ -520,7 +448,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
+	public enum CollisionFlags { Below = 4 }
 
 	/// <summary>Moves its transform by exactly the motion asked for; always on the ground.</summary>
 	public class CharacterController : Collider
@@ -528,10 +456,6 @@ namespace UnityEngine
 		public Vector3 center;
 		public float radius = 0.5f;
 		public float height = 2f;
-
-		public bool isGrounded {
-			get { return true; }
-		}
 
 		public CollisionFlags Move(Vector3 motion){
 			transform.position = transform.position + motion;

@@ -75,12 +75,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static void DeleteAll(){
-			lock (gate){
-				Values.Clear();
-			}
-		}
-
 		/// <summary>Writes the keys to the file at `path` (nothing when it is null).</summary>
 		public static void Save(){
 			lock (gate){

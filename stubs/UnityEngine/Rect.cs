@@ -13,16 +13,10 @@ namespace UnityEngine {
 		public float width { get { return m_Width; } set { m_Width = value; } }
 		public float height { get { return m_Height; } set { m_Height = value; } }
 
-		// Setting a min edge keeps the max edge where it was, as in Unity.
-		public float xMin { get { return m_X; } set { float max = xMax; m_X = value; m_Width = max - m_X; } }
-		public float yMin { get { return m_Y; } set { float max = yMax; m_Y = value; m_Height = max - m_Y; } }
-		public float xMax { get { return m_X + m_Width; } set { m_Width = value - m_X; } }
-		public float yMax { get { return m_Y + m_Height; } set { m_Height = value - m_Y; } }
-
-		public Vector2 center {
-			get { return new Vector2(m_X + m_Width / 2f, m_Y + m_Height / 2f); }
-			set { m_X = value.x - m_Width / 2f; m_Y = value.y - m_Height / 2f; }
-		}
+		public float xMin { get { return m_X; } }
+		public float yMin { get { return m_Y; } }
+		public float xMax { get { return m_X + m_Width; } }
+		public float yMax { get { return m_Y + m_Height; } }
 
 		public bool Contains(Vector2 point) {
 			return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum Space { World, Self }
+	public enum Space { Self = 1 }
 
 	public class Transform : Component, IEnumerable
 	{
@@ -53,15 +53,6 @@ namespace UnityEngine
 			return children[index];
 		}
 
-		public Transform Find(string childName){
-			foreach (var c in children){
-				if (c.name == childName){
-					return c;
-				}
-			}
-			return null;
-		}
-
 		public IEnumerator GetEnumerator(){
 			return new List<Transform>(children).GetEnumerator();
 		}
@@ -81,18 +72,12 @@ namespace UnityEngine
 			set { rotation = Quaternion.Euler(value); }
 		}
 
-		public Vector3 localEulerAngles {
-			get { return localRotation.eulerAngles; }
-			set { localRotation = Quaternion.Euler(value); }
-		}
-
 		public Vector3 lossyScale {
 			get { return parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale); }
 		}
 
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
 
 		public Vector3 TransformPoint(Vector3 point){
 			var p = localPosition + localRotation * Vector3.Scale(localScale, point);

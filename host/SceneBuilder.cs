@@ -49,9 +49,10 @@ public static class SceneBuilder
 		Engine.buildingAssets = true;
 		var entityPrefabs = new List<GameObject>();
 		foreach (string line in Read("entities.tsv").Split('\n')){
-			string name = line.Split('\t')[0].Trim();
+			string[] cells = line.Split('\t');
+			string name = cells[0].Trim();
 			if (name != string.Empty && name != "name" && name != "-state" && !name.Contains("//")){
-				entityPrefabs.Add(EntityPrefab(name, line.Split('\t').Length > 7 && line.Split('\t')[7].Trim() != string.Empty));
+				entityPrefabs.Add(EntityPrefab(name, cells.Length > 7 && cells[7].Trim() != string.Empty));
 			}
 		}
 		var itemDrop = ItemDropPrefab();
@@ -372,16 +373,13 @@ public static class SceneBuilder
 			control.rotations[i] = new EntityControlRotation { angles = new Vector3(0, i * 90, 0), colliders = new EntityControlCollider[0] };
 		}
 		if (hasStates){
-			var state = Add<EntityState>(go);
+			Add<EntityState>(go);
 			var view = Add<EntityView>(go);
 			view.viewStates = new[] { Defaults(new EntityViewState()) };
 			view.viewStates[0].updateMaterials = true;
 			view.viewStates[0].startMaterial = MaterialOf(name + "_start");
 			view.viewStates[0].waitMaterial = MaterialOf(name + "_wait");
 			view.viewStates[0].endMaterial = MaterialOf(name + "_end");
-			view.viewStates[0].startAnimation = null;
-			view.viewStates[0].waitAnimation = null;
-			view.viewStates[0].endAnimation = null;
 		}
 		var cell = Child(go, "cell", Vector3.zero);
 		cell.transform.localScale = new Vector3(2, 1, 2);

@@ -158,14 +158,10 @@ namespace UnityEngine
 				return;
 			}
 			co.waitFor = co.routine.Current;
-			co.resumeFrame = Time.frameCount + 1;
+			// The end of this frame, unless the wait began there; anything else waits for a later frame.
+			co.resumeFrame = co.waitFor is WaitForEndOfFrame && !inEndOfFrame ? Time.frameCount : Time.frameCount + 1;
 			if (co.waitFor is WaitForSeconds w){
 				co.resumeTime = Time.time + w.seconds;
-			}
-			if (co.waitFor is WaitForEndOfFrame && inEndOfFrame){
-				co.resumeFrame = Time.frameCount + 1;
-			}else if (co.waitFor is WaitForEndOfFrame){
-				co.resumeFrame = Time.frameCount;
 			}
 		}
 

@@ -18,10 +18,6 @@ namespace UnityEngine
 			set { objectName = value; }
 		}
 
-		public int GetInstanceID(){
-			return id;
-		}
-
 		static bool IsNull(Object o){
 			return (object)o == null || o.destroyed;
 		}
@@ -104,20 +100,11 @@ namespace UnityEngine
 	static class Cloner
 	{
 		public static Object Clone(Object original, Vector3? position, Quaternion? rotation){
-			if (original is Component comp){
-				var goCopy = (GameObject)Clone(comp.gameObject, position, rotation);
-				int index = comp.gameObject.components.IndexOf(comp);
-				return goCopy.components[index];
-			}
-			if (!(original is GameObject go)){
-				var copy = (Object)CloneShallow(original);
-				return copy;
-			}
+			var go = (GameObject)original;
 			var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
 			var root = CopyHierarchy(go, null, map);
 			root.transform.localPosition = position ?? go.transform.position;
 			root.transform.localRotation = rotation ?? go.transform.rotation;
-			root.transform.localScale = go.transform.localScale;
 			foreach (var pair in new List<KeyValuePair<object, object>>(map)){
 				if (pair.Key is Component source && !(source is Transform)){
 					CopyFields(source, pair.Value, source.GetType(), map);
@@ -126,13 +113,6 @@ namespace UnityEngine
 			root.name = go.name + "(Clone)";
 			Engine.Activate(root);
 			return root;
-		}
-
-		static object CloneShallow(Object original){
-			var copy = (Object)typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(original, null);
-			copy.id = original.GetInstanceID() ^ 0x40000000;
-			copy.name = original.name + "(Clone)";
-			return copy;
 		}
 
 		static GameObject CopyHierarchy(GameObject source, Transform parent, Dictionary<object, object> map){

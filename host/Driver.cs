@@ -172,12 +172,11 @@ public static class Driver
 	/// <summary>Holds the mouse from where it is and moves it to the ground point over ten frames, then lets go.</summary>
 	public static void Drag(Vector3 world){
 		var from = Input.mousePosition;
-		var to = Camera.main.WorldToScreenPoint(world);
 		for (int i = 0; i <= 10; i++){
-			Input.SetMouse(Vector3.Lerp(from, to, i / 10f), true);
+			Input.SetMouse(Vector3.Lerp(from, Camera.main.WorldToScreenPoint(world), i / 10f), true);
 			Frame();
 		}
-		Input.SetMouse(to, false);
+		Input.SetMouse(Camera.main.WorldToScreenPoint(world), false);
 		Frame();
 	}
 }

@@ -52,7 +52,7 @@ public static class SceneBuilder
 			string[] cells = line.Split('\t');
 			string name = cells[0].Trim();
 			if (name != string.Empty && name != "name" && name != "-state" && !name.Contains("//")){
-				entityPrefabs.Add(EntityPrefab(name, cells.Length > 7 && cells[7].Trim() != string.Empty));
+				entityPrefabs.Add(EntityPrefab(name, cells.Length > 7 && cells[7].Trim() != string.Empty, cells.Length > 4 && cells[4].Trim() == "TRUE"));
 			}
 		}
 		var itemDrop = ItemDropPrefab();
@@ -341,8 +341,8 @@ public static class SceneBuilder
 		return item;
 	}
 
-	/// <summary>An entity's prefab: Entity, EntityControl, EntityState and EntityView when it has states, a clickable box and a 2x2 footprint, with the parts its jobs need.</summary>
-	static GameObject EntityPrefab(string name, bool hasStates){
+	/// <summary>An entity's prefab: Entity, EntityControl (packable when its type is unpackable), EntityState and EntityView when it has states, a clickable box and a 2x2 footprint, with the parts its jobs need.</summary>
+	static GameObject EntityPrefab(string name, bool hasStates, bool packable){
 		var go = Prefab(name);
 		var entity = Add<Entity>(go);
 		if (name == "character"){
@@ -367,7 +367,7 @@ public static class SceneBuilder
 		var control = Add<EntityControl>(go);
 		control.selectorScale = 2;
 		control.minClickDistance = 1.5f;
-		control.packable = true;
+		control.packable = packable;
 		control.rotations = new EntityControlRotation[4];
 		for (int i = 0; i < 4; i++){
 			control.rotations[i] = new EntityControlRotation { angles = new Vector3(0, i * 90, 0), colliders = new EntityControlCollider[0] };

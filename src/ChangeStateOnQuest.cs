@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 
 // Change state if required quest completed
 
@@ -7,8 +8,14 @@ public class ChangeStateOnQuest : MonoBehaviour
 	public string requiredQuestName = "";
 	public string stateName = "disable";
 
-	private void Start()
+	private IEnumerator Start()
 	{
+		// Waits until the game has started, so the player's quests are loaded.
+		while( ! Gui.display)
+		{
+			yield return null;
+		}
+
 		PlayerQuest quest = PlayerQuests.GetPlayerQuest(requiredQuestName);
 
 		if(quest != null && quest.completed)

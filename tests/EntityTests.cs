@@ -101,7 +101,11 @@ public class EntityTests
 
 	[Fact]
 	public void MoveRotateAndPackInThePlayerLocation(){
-		var play = Main().Do("tap workshop", "press move", "drag -6 3");
+		var play = Main().Do("tap dragon_nest");
+		Assert.DoesNotContain("image=pack", play.Screen());
+		play.Do("tap workshop");
+		Assert.Contains("image=pack", play.Screen());
+		play.Do("press move", "drag -6 3");
 		var workshop = PlayerEntities.GetEntityByName("workshop");
 		Assert.Equal(new Vector3(-6, 0, 3), workshop.transform.position);
 		play.Do("press agree", "Save");

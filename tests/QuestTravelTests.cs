@@ -60,7 +60,7 @@ public class QuestTravelTests
 		Assert.Equal((7, 25, 2), (Play.Count("crystal"), Player.instance.experience, Player.instance.level));
 		Assert.NotNull(Quest("MAIN_2_PLANK"));
 		Assert.Contains("\"entity\":\"dragon_nest\",\"progress\":1,\"completed\":true", PlayerPrefs.GetString("profile_player_quests"));
-		play.Do("ChangeScene main", "wait 2");
+		Play.Start(play.prefsPath).Do("press OK", "wait 1");
 		Assert.Equal("disable", State("wreck"));
 	}
 

@@ -90,7 +90,7 @@ public class ShopTests
 
 		play.Do("press inventory", "press Unpack", "wait 0.1", "drag 3 -3", "press agree", "wait 0.1");
 		Assert.Equal(0, Play.Count("tree"));
-		Assert.NotNull(PlayerEntities.GetEntityByName("tree"));
+		Assert.Equal(new Vector3(3, 0, -3), PlayerEntities.GetEntityByName("tree").transform.position);
 		Assert.False(ControlMoveTarget.enable);
 	}
 

@@ -61,12 +61,12 @@ public class Assets : MonoBehaviour {
 	public static string GetAssetText (string path) {
 		AssetType asset = GetAsset (path);
 		if (asset != null) {			
-			// The prefab is instantiated only while no earlier instance is held; later calls fall
-			// through to the text field.
+			// The prefab is instantiated only while no earlier instance is held; later calls, and an
+			// instance that is not a text asset, fall through to the text field.
 			if (asset.prefab && asset.lastInstanste == null) {
 				asset.lastInstanste = Instantiate (asset.prefab);
 				TextAsset t = asset.lastInstanste as TextAsset;				
-				return t.text;
+				if (t != null) return t.text;
 			}
 			
 			if (asset.text != string.Empty) {				

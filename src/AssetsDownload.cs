@@ -54,10 +54,12 @@ public class AssetsDownload : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Needs an instance. First match wins, so a second download of the same path adds an entry
-	/// never returned.
+	/// Gives null with no instance. First match wins, so a second download of the same path adds
+	/// an entry never returned.
 	/// </summary>
 	public static AssetType GetByPath (string path) {
+		if (!IsExists ())
+			return null;
 		path = path.ToLower ();
 		foreach (AssetType asset in instance.downloadedAssets) {
 			if (asset.path == path) {

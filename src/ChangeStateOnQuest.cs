@@ -21,8 +21,7 @@ public class ChangeStateOnQuest : MonoBehaviour
 		if(quest != null && quest.completed)
 		{
 			EntityState entityState = GetComponent<EntityState>();
-			// Compares the component's object name, not its current state name.
-			if(entityState != null && entityState.name != stateName)
+			if(entityState != null && entityState.currentState.name != stateName)
 			{
 				entityState.ChangeState(stateName);
 			}

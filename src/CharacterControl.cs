@@ -112,8 +112,9 @@ public class CharacterControl : MonoBehaviour {
 		transform.LookAt(new Vector3(targetPoint.x, transform.position.y, targetPoint.z));
 		helper.position = transform.position;
 		// The root turns at once, but the visible model follows the helper, which eases toward the
-		// root's rotation by deltaTime * 8 each frame.
-		helper.eulerAngles = Vector3.Lerp(helper.eulerAngles, transform.eulerAngles, Time.deltaTime * 8);
+		// root's heading the short way round by deltaTime * 8 each frame, or turns at once without
+		// lerp.
+		helper.eulerAngles = new Vector3(0, Mathf.LerpAngle(helper.eulerAngles.y, transform.eulerAngles.y, lerp ? Time.deltaTime * 8 : 1), 0);
 		animator.transform.eulerAngles = helper.eulerAngles;
 	}
 
@@ -197,7 +198,9 @@ public class CharacterControl : MonoBehaviour {
 		}
 		else if (findedPath.Count == 1)
 		{
-			StopMovement();
+			// The last point becomes the target, and Move stops within stopDistance of it.
+			targetPoint = new Vector3(findedPath[0].x, transform.position.y, findedPath[0].z);
+			findedPath.Clear();
 		}
 	}
 }

@@ -34,6 +34,10 @@ public class Control : MonoBehaviour {
 		Entities.OnEtitiesUpdateEvent += OnEntitiesUpdate;
 	}
 
+	void OnDestroy() {
+		Entities.OnEtitiesUpdateEvent -= OnEntitiesUpdate;
+	}
+
 	public static void Enable(bool isEnabled) {
 		enableControl = isEnabled;
 	}

@@ -148,7 +148,7 @@ public class Entities : MonoBehaviour {
 				loadedEntities.Remove (entity);
 				Destroy (entity);
 				// dispatch update event
-				OnEtitiesUpdateEvent ();
+				if (dispatchEvent) OnEtitiesUpdateEvent ();
 				return;
 			}
 		}	

@@ -133,6 +133,7 @@ public class Entity : MonoBehaviour {
             // long.Parse.
             serializeData.AddField("timer", state.currentTimer.ToString());
             serializeData.AddField("drops", state.currentDrops);
+            serializeData.AddField("frozen", state.frozen);
         }
 
         return serializeData;

@@ -15,8 +15,8 @@ public class GameQuit : MonoBehaviour
 
 	void Update()
 	{
-		// GetKey fires every frame while held, so the dialog request repeats each frame.
-		if(Input.GetKey(KeyCode.Escape))
+		// GetKeyDown fires once per press, so a held key asks once.
+		if(Input.GetKeyDown(KeyCode.Escape))
 		{
 			Dialog();
 		}

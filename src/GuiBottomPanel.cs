@@ -35,6 +35,11 @@ public class GuiBottomPanel : MonoBehaviour
 		PlayerItems.ItemsUpdatedEvent += OnItemsUpdated;
 	}
 	
+	void OnDestroy ()
+	{
+		PlayerItems.ItemsUpdatedEvent -= OnItemsUpdated;
+	}
+	
 	void OnResize ()
 	{
 		panelRect = new Rect(Screen.width / 2 - panelRect.width / 2, Screen.height - panelRect.height + 1, panelRect.width, panelRect.height);
@@ -44,7 +49,7 @@ public class GuiBottomPanel : MonoBehaviour
 	{
 		if (!Gui.display) return;
 		
-		// Saved so a plain button's disabling is undone before the next button.
+		// Saved so a button's disabling is undone before the next button.
 		bool tempEnabled = GUI.enabled;
 		
 		GUI.DrawTexture(panelRect, panelTexture);
@@ -71,6 +76,7 @@ public class GuiBottomPanel : MonoBehaviour
 				{
 					
 				}
+				GUI.enabled = tempEnabled;
 			}
 			
 			else

@@ -96,7 +96,8 @@ public class GuiRequiredItems : GuiWindow {
 
 		foreach ( ItemPrice itemPrice in requiredItems ) {
 			string count = string.Empty;
-			if ( ( itemPrice.minLevel != 0 || itemPrice.minLevel != 0 ) && ( itemPrice.minLevel > Player.instance.level || itemPrice.maxLevel <= Player.instance.level ) ) {
+			bool itemOk = true;
+			if ( ( itemPrice.minLevel != 0 || itemPrice.maxLevel != 0 ) && ( itemPrice.minLevel > Player.instance.level || itemPrice.maxLevel <= Player.instance.level ) ) {
 				continue;
 			}
 
@@ -106,24 +107,25 @@ public class GuiRequiredItems : GuiWindow {
 				int leftUsage = itemPrice.GetPlayerItem().type.maxUsage - itemPrice.GetPlayerItem().usage;
 				if ( itemPrice.GetPlayerItem().count == 0 ) {
 					count = "<color=#B00000>0</color> / 1";
-					isOk = false;
+					itemOk = false;
 				} else if ( leftUsage < itemPrice.count && itemPrice.GetPlayerItem().count < 2 ) {
 					count = "<color=#B00000>"+itemPrice.count+"%</color>";
-					isOk = false;
+					itemOk = false;
 				}
 			} else {
 				count = itemPrice.GetPlayerItem().count.ToString();
 				if ( itemPrice.count > itemPrice.GetPlayerItem().count ) {
 					count = "<color=#B00000>"+count+"</color>";
-					isOk = false;
+					itemOk = false;
 				}
 				count = count + " / "+itemPrice.count;
 			}
 			// Having none of an item always blocks confirmation, whatever the rule above decided.
 			if ( itemPrice.GetPlayerItem().count == 0 ) {
-				isOk = false;
+				itemOk = false;
 			}
-			GuiItemSlotElement.PlayerItem(this,itemPrice.GetPlayerItem().type,count,! isOk,itemPrice.GetPlayerItem(),false);
+			GuiItemSlotElement.PlayerItem(this,itemPrice.GetPlayerItem().type,count,! itemOk,itemPrice.GetPlayerItem(),false);
+			isOk = isOk && itemOk;
 		}
 		
 		GUILayout.FlexibleSpace();

@@ -58,7 +58,7 @@ public class IsoCameraFollow : MonoBehaviour {
 		}
 		
 		// update position
-		helper.position = target.position + new Vector3(-distance, target.position.y + height, -distance);
+		helper.position = target.position + new Vector3(-distance, height, -distance);
 		
 		// update zoom
 		zoom = IsoCameraZoom.instance.zoom;

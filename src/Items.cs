@@ -115,12 +115,12 @@ public class ItemPrice {
 
             // if has limit
             if (playerItem.type.maxUsage != 0) {
-                // With a usage limit, a cost below the remaining uses passes. Otherwise it needs a
-                // second stack. For example, maxUsage 5, usage 3 and a cost of 1 gives 1 < 2, so
+                // With a usage limit, a cost up to the remaining uses passes. Otherwise it needs a
+                // second stack. For example, maxUsage 5, usage 3 and a cost of 2 gives 2 <= 2, so
                 // it passes.
                 float availableUsage = playerItem.type.maxUsage - playerItem.usage;
 
-                if (count < availableUsage) {
+                if (count <= availableUsage) {
                     return true;
                 }
                 else {

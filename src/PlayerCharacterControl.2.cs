@@ -67,6 +67,11 @@ public class AnimatedSpriteSheet : MonoBehaviour {
 	
 	void Update (){
 		
+		// With no animations ChangeAnimation sets none, and nothing is played.
+		if(currentAnimation == null){
+			return;
+		}
+		
 		// The index only detects that a new frame is due. Frames advance one step per change, not
 		// by jumping to the index.
 		int index = ((int)(Time.timeSinceLevelLoad * currentAnimation.fps)) % (currentAnimation.uvTileX * currentAnimation.uvTileY);

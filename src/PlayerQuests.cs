@@ -30,6 +30,10 @@ public class PlayerQuest
 					noEntities = false;
 				}
 			}
+			// Required entities with no progress entry yet are not done either.
+			if (entitiesProgress.Count < questType.requiredEntities.Length) {
+				noEntities = false;
+			}
 		} else {
 			if (questType.requiredEntities.Length > 0) {
 				noEntities = false;
@@ -235,6 +239,7 @@ public class PlayerQuests : MonoBehaviour
 			QuestsUpdateEvent();
 		}
 	
+		PlayerItems.ItemsUpdatedEvent -= CheckCompletedQuests;
 		PlayerItems.ItemsUpdatedEvent += CheckCompletedQuests;
 	}
 	

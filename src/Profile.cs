@@ -33,6 +33,7 @@ public static string prefix = "profile_";
 		//удаление содержимого
 		public static void Delete(string profileName)
 		{
+			string prefix = "profile_" + profileName + "_";
 			PlayerPrefs.DeleteKey(prefix + "profile");
 			PlayerPrefs.DeleteKey(prefix + "entities");
 			PlayerPrefs.DeleteKey(prefix + "items");

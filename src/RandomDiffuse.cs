@@ -33,12 +33,12 @@ public class RandomDiffuse : MonoBehaviour {
 			return;
 		}
 		
-		if(colors.Length != 0){
-			renderer.material.color = colors[colorId];
-		}
-		
 		if(materials.Length != 0){
 			renderer.material = materials[materialId];
+		}
+		
+		if(colors.Length != 0){
+			renderer.material.color = colors[colorId];
 		}
 		
 	}

@@ -59,11 +59,10 @@ public class TableBase: MonoBehaviour {
 
 
 	public static string GetCell(string[] row, object column, string defaultValue = ""){
-		// A column missing from the header yields empty text, not the default, so int.Parse on it
-		// throws.
+		// A column missing from the header is logged and yields the default.
 		if (column == null) {
 			Console.Error("Column not found");
-			return string.Empty;
+			return defaultValue;
 		}
 		var index = (int)column;
 		if (row.Length <= index){

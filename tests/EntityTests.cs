@@ -34,8 +34,12 @@ public class EntityTests
 		var character = Control.character.transform;
 		var offset = camera.position - character.position;
 		play.Do("tap 3 -5", "wait 5");
-		Assert.True(Vector3.Distance(character.position, new Vector3(3, 0, -5)) < 1f);
+		Assert.True(Vector3.Distance(character.position, new Vector3(3, 0, -5)) < 0.2f);
 		Assert.True(Vector3.Distance(camera.position - character.position, offset) < 0.5f);
+		character.position += Vector3.up;
+		play.Do("wait 2");
+		Assert.True(Vector3.Distance(camera.position - character.position, offset) < 0.5f);
+		character.position -= Vector3.up;
 		var before = camera.position;
 		play.Do("drag 0 -2", "wait 1");
 		Assert.True(Vector3.Dot(camera.position - before, new Vector3(1, 0, -1)) > 0.5f);
@@ -189,6 +193,7 @@ public class EntityTests
 		tree.UpdateState(true);
 		play.Do("wait 3");
 		Assert.Equal((0, 0), (tree.currentDrops, Play.Count("wood")));
+		Assert.True(tree.GetComponent<Entity>().Serialize("start").GetField("frozen").b);
 		tree.frozen = false;
 		tree.ChangeState("growing");
 		tree.TimerEnd();
@@ -198,6 +203,7 @@ public class EntityTests
 		var rock = Play.Find("rock").GetComponent<EntityState>();
 		PlayerItems.GetItem("pickaxe").usage = 4;
 		Assert.True(rock.IsEnoughItems());
+		Assert.True(rock.currentState.requiredItems[0].IsEnough());
 		PlayerItems.RemoveItem("pickaxe");
 		Assert.False(rock.IsEnoughItems());
 		play.Do("tap rock", "tap rock", "wait 8");

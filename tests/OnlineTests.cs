@@ -118,6 +118,7 @@ public class OnlineTests
 			}
 			Assert.Equal(new[] { "/assets/texts/help.bytes", "/assets/pictures/sky.png", "/assets/pictures/sea.jpg" }, server.asked);
 			Assert.Equal("tree", Assets.GetAsset("Entities/Tree.prefab").prefab.name);
+			Assert.Null(Assets.GetAssetText("Entities/Tree.prefab"));
 			Assert.Equal("wood", Assets.GetAssetTexture("ITEMS/Wood.png").name);
 			Assert.Equal("Bundled", Assets.GetAssetText("TEXTS/about.bytes"));
 			Assert.Equal("Help text", Assets.GetAssetText("texts/HELP.bytes"));

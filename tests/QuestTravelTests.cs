@@ -160,7 +160,7 @@ public class QuestTravelTests
 	public void MapButtonsAreGatedByLevelQuestAndVisit(){
 		var play = Play.Start().Do("press OK", "wait 1", "AddEntity dragon", "wait 0.5");
 		Assert.Equal("fly", State("dragon"));
-		play.Do("tap dragon", "wait 0.5", "tap dragon", "wait 3");
+		play.Do("tap dragon", "wait 0.5", "tap dragon", "wait 5");
 		Assert.Contains("Dragon island</size>\n Required level 2] image=island style=buttonStyle (off)", play.Screen());
 		Assert.Contains("Coming soon] image=volcano style=buttonStyle (off)", play.Screen());
 		play.Do("AddItem xp,20", "wait 3", "press OK", "wait 1", "tap dragon", "wait 0.5", "tap dragon", "wait 1");

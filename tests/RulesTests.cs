@@ -31,7 +31,7 @@ public class RulesTests
 		Assert.Equal("5", TableBase.GetCell(row, 2));
 		Assert.Equal("none", TableBase.GetCell(row, 1, "none"));
 		Assert.Equal("none", TableBase.GetCell(row, 7, "none"));
-		Assert.Equal(string.Empty, TableBase.GetCell(row, null, "none"));
+		Assert.Equal("none", TableBase.GetCell(row, null, "none"));
 	}
 
 	[Fact]
@@ -57,6 +57,11 @@ public class RulesTests
 		Assert.Equal(("boat", 1, "ready"), (entities[0].entityName, entities[0].count, entities[0].stateName));
 		Assert.Equal(("tree", 1), (entities[1].entityName, entities[1].count));
 		Assert.Empty(QuestsTable.GetRequiredEntities(""));
+
+		// One of two required entities done is not enough.
+		var quest = new PlayerQuest { questType = new QuestType { requiredEntities = entities, requiredItems = new ItemPrice[0] }, entitiesProgress = new System.Collections.ArrayList() };
+		quest.GetOrCreateEntityProgess(quest, "boat").completed = true;
+		Assert.False(quest.CanBeCompleted());
 	}
 
 	[Fact]
@@ -67,6 +72,7 @@ public class RulesTests
 		Assert.Equal(1, PlayerExperience.GetLevel(0));
 		Assert.Equal(2, PlayerExperience.GetLevel(20));
 		Assert.Equal(2, PlayerExperience.GetLevel(49));
+		Assert.Equal(3, PlayerExperience.GetLevel(50));
 		Assert.Equal(0.5f, PlayerExperience.GetProgress(10));
 		Assert.Equal(0.5f, PlayerExperience.GetProgress(35));
 	}

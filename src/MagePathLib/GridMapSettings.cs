@@ -271,16 +271,16 @@ namespace MagePathLib
 		}
 
 		/// <summary>
-		/// Both ranges are inclusive, and -1 entries are skipped. If i1 &gt; i2 or j1 &gt; j2,
-		/// nothing is marked.
+		/// Both ranges are inclusive and run from the lower index to the higher, whichever is given
+		/// first, and -1 entries are skipped.
 		/// </summary>
 		private void _SetGridState(int i1, int i2, int j1, int j2)
 		{
-			for (int i = i1 ; i <= i2 && i < gridMap.Count ; i++)
+			for (int i = Mathf.Min(i1, i2) ; i <= Mathf.Max(i1, i2) && i < gridMap.Count ; i++)
 			{
 				if (i == -1) continue;
 				
-				for (int j = j1 ; j <= j2 && j < gridMap[i].list.Count ; j++)
+				for (int j = Mathf.Min(j1, j2) ; j <= Mathf.Max(j1, j2) && j < gridMap[i].list.Count ; j++)
 				{
 					if (j == -1) continue;
 					
@@ -452,11 +452,11 @@ namespace MagePathLib
 				// parent's own cells would always count as blocked.
 				ChangeGridState(parent);
 
-				for (int i2 = ii[0]; i2 <= ii[2]; i2++)
+				for (int i2 = Mathf.Min(ii[0], ii[2]); i2 <= Mathf.Max(ii[0], ii[2]); i2++)
 				{
 					if (i2 < 0 || i2 >= gridMap.Count) continue;
 
-					for (int j2 = jj[0]; j2 <= jj[2]; j2++)
+					for (int j2 = Mathf.Min(jj[0], jj[2]); j2 <= Mathf.Max(jj[0], jj[2]); j2++)
 					{
 						if (j2 < 0 || j2 >= gridMap[i2].list.Count) continue;
 

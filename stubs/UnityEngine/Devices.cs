@@ -79,6 +79,11 @@ namespace UnityEngine
 			return keys.Contains(key);
 		}
 
+		// A pressed key is held for one frame only, so it is down in that frame.
+		public static bool GetKeyDown(KeyCode key){
+			return keys.Contains(key);
+		}
+
 		public static int touchCount {
 			get { return 0; }
 		}

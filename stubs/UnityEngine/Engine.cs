@@ -266,9 +266,11 @@ namespace UnityEngine
 				}
 				go.transform.AttachTo(null);
 				foreach (var c in go.components){
+					if (c is MonoBehaviour mb && mb.awoken) Invoke(mb, "OnDestroy");
 					c.destroyed = true;
 				}
 			}else if (obj is Component c && !(obj is Transform)){
+				if (c is MonoBehaviour mb && mb.awoken) Invoke(mb, "OnDestroy");
 				c.gameObject.components.Remove(c);
 			}
 			obj.destroyed = true;

@@ -16,6 +16,17 @@ namespace UnityEngine {
 		public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
 		public static float Lerp(float from, float to, float t) { return from + (to - from) * Clamp01(t); }
 
+		// Lerp along the shorter way round, in degrees.
+		public static float LerpAngle(float from, float to, float t) {
+			float delta = (to - from) % 360f;
+			if (delta > 180f) delta -= 360f;
+			if (delta < -180f) delta += 360f;
+			return from + delta * Clamp01(t);
+		}
+
+		public static int Min(int a, int b) { return a < b ? a : b; }
+		public static int Max(int a, int b) { return a > b ? a : b; }
+
 		public static float Floor(float f) { return (float)System.Math.Floor(f); }
 		// System.Math.Round rounds halves to even, as Unity's does.
 		public static float Round(float f) { return (float)System.Math.Round(f); }

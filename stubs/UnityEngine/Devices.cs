@@ -81,7 +81,7 @@ namespace UnityEngine
 
 		// A pressed key is held for one frame only, so it is down in that frame.
 		public static bool GetKeyDown(KeyCode key){
-			return keys.Contains(key);
+			return GetKey(key);
 		}
 
 		public static int touchCount {

@@ -16,9 +16,9 @@ public class Clocks : MonoBehaviour {
 	/// when there are no hours.
 	/// </summary>
 	public static string ConvertTime (long timer) {
-		float timed = timer - time;
-		float minutes = Mathf.Floor(timed/60);
-		timed = Mathf.RoundToInt(timed%60);
+		float seconds = timer - time;
+		float minutes = Mathf.Floor(seconds/60);
+		seconds = Mathf.RoundToInt(seconds%60);
 		float houres = Mathf.Floor (minutes/60);
 		if (houres>0) {
 			minutes = Mathf.RoundToInt(minutes%60);
@@ -26,7 +26,7 @@ public class Clocks : MonoBehaviour {
 		
 		string houresString = Language.GetValue("HOURES", houres.ToString());
 		string minutesString = Language.GetValue("MINUTES", minutes.ToString());
-		string secondsString = Language.GetValue("SECONDS", timed.ToString());		
+		string secondsString = Language.GetValue("SECONDS", seconds.ToString());		
 				
 		string t = secondsString;
 		if (houres > 0)

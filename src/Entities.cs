@@ -79,8 +79,8 @@ public class Entities : MonoBehaviour {
 		if (Scenes.loadedSceneType != null && Scenes.loadedSceneType.randomSpawn && !playerEntity) {
 			// Spawns when spawnChance >= 100 - roll (roll 0..99), e.g. 30 spawns on rolls 70..99;
 			// 100 always spawns, 0 never.
-			int chance = Random.Range (0, 100);
-			if (type.spawnChance < 100 - chance) return null;
+			int roll = Random.Range (0, 100);
+			if (type.spawnChance < 100 - roll) return null;
 		}
 		
 		// create entity object

@@ -216,37 +216,37 @@ public class EntitiesTable : TableBase {
             return new EntityDropItem[0];
         }
 
-        string[] pricePack = cell.Split(',');
-        EntityDropItem[] itemPrice = new EntityDropItem[pricePack.Length];
+        string[] entries = cell.Split(',');
+        EntityDropItem[] drops = new EntityDropItem[entries.Length];
 
         int i = 0;
-        foreach(string priceString in pricePack) {
-            string[] price = priceString.Trim().Split(':');
+        foreach(string entry in entries) {
+            string[] parts = entry.Trim().Split(':');
 
-            EntityDropItem priceObject = new EntityDropItem();
-            priceObject.itemType = price[0];
-            if (price.Length > 1) {
-                priceObject.minCount = int.Parse(price[1]);
+            EntityDropItem drop = new EntityDropItem();
+            drop.itemType = parts[0];
+            if (parts.Length > 1) {
+                drop.minCount = int.Parse(parts[1]);
             }
-            if (price.Length > 2) {
-                priceObject.maxCount = int.Parse(price[2]);
+            if (parts.Length > 2) {
+                drop.maxCount = int.Parse(parts[2]);
             }
             else {
                 // When max is missing, it copies min, so "wood:3" drops exactly 3.
-                priceObject.maxCount = priceObject.minCount;
+                drop.maxCount = drop.minCount;
             }
-            if (price.Length > 3) {
-                priceObject.chance = int.Parse(price[3]);
+            if (parts.Length > 3) {
+                drop.chance = int.Parse(parts[3]);
             }
             else {
-                priceObject.chance = 100;
+                drop.chance = 100;
             }
 
-            itemPrice[i] = priceObject;
+            drops[i] = drop;
             i++;
         }
 
-        return itemPrice;
+        return drops;
     }
 
     /// <summary>
@@ -258,30 +258,30 @@ public class EntitiesTable : TableBase {
             return new ItemRecipeType[0];
         }
 
-        string[] pricePack = cell.Split(',');
-        ItemRecipeType[] itemPrice = new ItemRecipeType[pricePack.Length];
+        string[] entries = cell.Split(',');
+        ItemRecipeType[] recipes = new ItemRecipeType[entries.Length];
 
         int i = 0;
-        foreach(string priceString in pricePack) {
-            string[] price = priceString.Trim().Split(':');
+        foreach(string entry in entries) {
+            string[] parts = entry.Trim().Split(':');
 
-            ItemRecipeType priceObject = new ItemRecipeType();
-            priceObject.item = new ItemPrice();
-            priceObject.item.typeName = price[0];
-            priceObject.item.count = 1;
+            ItemRecipeType recipe = new ItemRecipeType();
+            recipe.item = new ItemPrice();
+            recipe.item.typeName = parts[0];
+            recipe.item.count = 1;
 
-            if (price.Length > 1) {
-                priceObject.requiredLevel = int.Parse(price[1]);
+            if (parts.Length > 1) {
+                recipe.requiredLevel = int.Parse(parts[1]);
             }
 
-            if (price.Length > 2) {
-                priceObject.item.count = int.Parse(price[2]);
+            if (parts.Length > 2) {
+                recipe.item.count = int.Parse(parts[2]);
             }
 
-            itemPrice[i] = priceObject;
+            recipes[i] = recipe;
             i++;
         }
 
-        return itemPrice;
+        return recipes;
     }
 }

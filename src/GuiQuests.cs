@@ -43,9 +43,9 @@ public class GuiQuests : GuiWindow {
 			GuiQuest guiQuest = null;
 			// Matches by quest type name, so an existing entry is reused and updated instead of
 			// duplicated.
-			foreach ( GuiQuest guiQuestB in quests ) {
-				if ( guiQuestB.playerQuest.questType.name == playerQuest.questType.name ) {
-					guiQuest = guiQuestB;
+			foreach ( GuiQuest existingQuest in quests ) {
+				if ( existingQuest.playerQuest.questType.name == playerQuest.questType.name ) {
+					guiQuest = existingQuest;
 				}
 			}
 			if ( guiQuest == null ) {

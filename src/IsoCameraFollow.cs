@@ -37,14 +37,14 @@ public class IsoCameraFollow : MonoBehaviour {
 		var speed = Time.deltaTime * 5.0f;
 		// When the current action is "sit", the camera snaps to the helper and a drag never starts
 		// a pause.
-		var standing = PlayerCharacterControl.instance.currentAction == "sit";
+		var sitting = PlayerCharacterControl.instance.currentAction == "sit";
 		
 		if(pause){
 			// A zoom change, sitting, or disabled character movement ends a drag pause.
 			if(zoom != IsoCameraZoom.instance.zoom){
 				pause = false;
 			}
-			if (standing || !Control.enableCharacterMove){
+			if (sitting || !Control.enableCharacterMove){
 				pause = false;
 			}
 		}
@@ -53,7 +53,7 @@ public class IsoCameraFollow : MonoBehaviour {
 			return;
 		}
 		
-		if(!standing && CameraDrag.isDrag){
+		if(!sitting && CameraDrag.isDrag){
 			pause = true;
 		}
 		
@@ -67,7 +67,7 @@ public class IsoCameraFollow : MonoBehaviour {
 		helper.eulerAngles = transform.eulerAngles;
 		helper.Translate(0, 0 , -zoom);
 		
-		if (standing) {
+		if (sitting) {
 			transform.position = helper.position;
 		} else {
 			transform.position = Vector3.Lerp(transform.position, helper.position, speed);

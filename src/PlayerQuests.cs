@@ -11,37 +11,37 @@ public class PlayerQuest
 	public bool isNew = true;
 	
 	public bool CanBeCompleted() {
-		bool noItems = true;
+		bool itemsReady = true;
 		foreach (ItemPrice item in questType.requiredItems) {
 			PlayerItem playerItem = PlayerItems.GetItem(item.typeName);
 			if (playerItem != null) {
 				if (item.count > playerItem.count) {
-					noItems = false;
+					itemsReady = false;
 				}
 			} else {
-				noItems = false;
+				itemsReady = false;
 			}
 		}
 		
-		bool noEntities = true;
+		bool entitiesReady = true;
 		if (entitiesProgress.Count > 0) {
 			foreach (PlayerQuestEntityProgress entityProgress in entitiesProgress) {
 				if (!entityProgress.completed) {
-					noEntities = false;
+					entitiesReady = false;
 				}
 			}
 			// Required entities with no progress entry yet are not done either.
 			if (entitiesProgress.Count < questType.requiredEntities.Length) {
-				noEntities = false;
+				entitiesReady = false;
 			}
 		} else {
 			if (questType.requiredEntities.Length > 0) {
-				noEntities = false;
+				entitiesReady = false;
 			}
 		}
 		
 		
-		if (noItems && noEntities) {
+		if (itemsReady && entitiesReady) {
 			return true;
 		}
 		

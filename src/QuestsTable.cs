@@ -10,7 +10,7 @@ public class QuestsTable : TableBase
 		
 		Table table = Tables.GetTable("quests");
 		
-		Hashtable h = new Hashtable();
+		Hashtable columns = new Hashtable();
 		ArrayList types = new ArrayList();
 		
 		int r = 0;
@@ -18,20 +18,20 @@ public class QuestsTable : TableBase
 		{
 			String[] parts = row.Split('\t');
 			
-			String n = parts[0];
-			if (n == string.Empty || n.Contains("//")) {
+			String name = parts[0];
+			if (name == string.Empty || name.Contains("//")) {
 				continue;
 			}
 			
-			if (n == "name") {
+			if (name == "name") {
 			for (int i = 0; i < parts.Length; i++)
 			{
-				h.Add(parts[i], i);
+				columns.Add(parts[i], i);
 			}	
 			} else {
 			
 			QuestType type = new QuestType();
-			type.name = n;
+			type.name = name;
 			type.requiredEntities = new QuestEntity[0];
 			type.requiredItems = new ItemPrice[0];
 			type.rewardItems = new ItemPrice[0];
@@ -41,30 +41,30 @@ public class QuestsTable : TableBase
 					type.isMail = true;
 				}
 
-				AssetType asset = AssetsPackage.GetByPath( GetCell(parts, h["icon"], type.name) );
+				AssetType asset = AssetsPackage.GetByPath( GetCell(parts, columns["icon"], type.name) );
 				if (asset != null) {
 					type.icon = asset.texture;	
 				}
 				
-				asset = AssetsPackage.GetByPath( GetCell(parts, h["picture"]) );
+				asset = AssetsPackage.GetByPath( GetCell(parts, columns["picture"]) );
 				if (asset != null) {
 					type.picture = asset.texture;
 				} else {
 					type.picture = type.icon;
 				}
 				
-				type.requiredLevel = int.Parse( GetCell(parts, h["required_level"], "0") );
-				type.requiredQuests = GetCell(parts, h["required_quests"]);
-				type.requiredScenes = GetCell(parts, h["required_scenes"]);
+				type.requiredLevel = int.Parse( GetCell(parts, columns["required_level"], "0") );
+				type.requiredQuests = GetCell(parts, columns["required_quests"]);
+				type.requiredScenes = GetCell(parts, columns["required_scenes"]);
 				
-				type.requiredEntities = GetRequiredEntities(GetCell(parts, h["required_entities"]));
+				type.requiredEntities = GetRequiredEntities(GetCell(parts, columns["required_entities"]));
 
-				String requiredItems = GetCell(parts, h["required_items"]);
+				String requiredItems = GetCell(parts, columns["required_items"]);
 				if (requiredItems != string.Empty) {
 					type.requiredItems = GetPrices(requiredItems);
 				}
 				
-				String rewardItems = GetCell(parts, h["reward_items"]);
+				String rewardItems = GetCell(parts, columns["reward_items"]);
 				if (rewardItems != string.Empty) {
 					type.rewardItems = GetPrices(rewardItems);
 				}
@@ -86,28 +86,28 @@ public class QuestsTable : TableBase
 		if (cell.Trim() == string.Empty) {
 			return new QuestEntity[0];
 		}
-		String[] requiredItems = cell.Split(',');
-		QuestEntity[] reqPrices = new QuestEntity[ requiredItems.Length ];
+		String[] entries = cell.Split(',');
+		QuestEntity[] entities = new QuestEntity[ entries.Length ];
 		
 		int i = 0;
-		foreach (String price in requiredItems)
+		foreach (String entry in entries)
 		{
-			String[] parts = price.Trim().Split(':');
-			QuestEntity reqPrice = new QuestEntity();
-			reqPrice.entityName = parts[0];
-			reqPrice.count = 1;
+			String[] parts = entry.Trim().Split(':');
+			QuestEntity entity = new QuestEntity();
+			entity.entityName = parts[0];
+			entity.count = 1;
 			
 			if (parts.Length > 1) {
-				reqPrice.count = int.Parse( parts[1] );
+				entity.count = int.Parse( parts[1] );
 			}
 			
 			if (parts.Length > 2) {
-				reqPrice.stateName = parts[2];
+				entity.stateName = parts[2];
 			}
 			
-			reqPrices[i] = reqPrice;
+			entities[i] = entity;
 			i ++;
 		}
-		return reqPrices;
+		return entities;
 	}
 }

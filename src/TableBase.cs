@@ -8,29 +8,29 @@ public class TableBase: MonoBehaviour {
 	/// Format is type:count:minLevel:maxLevel, e.g. "gold:50:3" gives count 50, levels 3 to 100.
 	/// </summary>
 	public static ItemPrice GetPrice(string cell){
-		var kv = cell.Trim().Split(':');
-		var p = new ItemPrice();
+		var parts = cell.Trim().Split(':');
+		var price = new ItemPrice();
 
 		try{
-			p.typeName = kv[0];
-			p.count = 1;
-			if (kv.Length > 1){
-				p.count = int.Parse(kv[1]);
+			price.typeName = parts[0];
+			price.count = 1;
+			if (parts.Length > 1){
+				price.count = int.Parse(parts[1]);
 			}
-			p.minLevel = 1;
-			if (kv.Length > 2){
-				p.minLevel = int.Parse(kv[2]);
+			price.minLevel = 1;
+			if (parts.Length > 2){
+				price.minLevel = int.Parse(parts[2]);
 			}
 
-			p.maxLevel = 100;
-			if (kv.Length > 3){
-				p.maxLevel = int.Parse(kv[3]);
+			price.maxLevel = 100;
+			if (parts.Length > 3){
+				price.maxLevel = int.Parse(parts[3]);
 			}
 
 		}catch{
 			Console.Error("Get price parse error " + cell);
 		}
-		return p;
+		return price;
 	}
 
 	/// <summary>

@@ -36,8 +36,8 @@ namespace MagePathLib
 			// FindObjectsOfType returns every active GameObject, not only roots, so each object's
 			// direct children are checked here. Blocked cells accumulate from all matching
 			// children after the clear above.
-			GameObject[] rootGameObjects = FindObjectsOfType(typeof(GameObject)) as GameObject[];
-			foreach (GameObject go in rootGameObjects)
+			GameObject[] allGameObjects = FindObjectsOfType(typeof(GameObject)) as GameObject[];
+			foreach (GameObject go in allGameObjects)
 			{
 				for (int i = 0; i < go.transform.childCount; i++)
 				{
@@ -102,8 +102,8 @@ namespace MagePathLib
 				return;
 			}
 
-			GameObject[] rootGameObjects = FindObjectsOfType(typeof(GameObject)) as GameObject[];
-			foreach (GameObject go in rootGameObjects)
+			GameObject[] allGameObjects = FindObjectsOfType(typeof(GameObject)) as GameObject[];
+			foreach (GameObject go in allGameObjects)
 			{
 				if (go.transform == exclude) continue;
 
@@ -285,7 +285,7 @@ namespace MagePathLib
 					if (j == -1) continue;
 					
 					gridMap[i].list[j].state = NodeState.STATES.RED;
-					_SetTexture(gridMap[i].list[j].renderer, redMat);
+					_SetMaterial(gridMap[i].list[j].renderer, redMat);
 				}
 			}
 		}
@@ -305,7 +305,7 @@ namespace MagePathLib
 					if (null == ns || null == ns.renderer) continue;
 
 					ns.state = NodeState.STATES.WHITE;
-					_SetTexture(ns.renderer, whiteMat);
+					_SetMaterial(ns.renderer, whiteMat);
 				}
 			}
 		}
@@ -598,8 +598,8 @@ namespace MagePathLib
 				Debug.LogError("GROUND is Missing !");
 				return;
 			}
-			GameObject[] rootGameObjects = FindObjectsOfType(typeof(GameObject)) as GameObject[];
-			foreach (GameObject go in rootGameObjects)
+			GameObject[] allGameObjects = FindObjectsOfType(typeof(GameObject)) as GameObject[];
+			foreach (GameObject go in allGameObjects)
 			{
 				SnapToGridOneObject(go.transform);
 			}
@@ -670,7 +670,7 @@ namespace MagePathLib
 				AStar.gridMap = new List<List<bool>>();
 		}
 
-		private void _SetTexture(Renderer r, Material m)
+		private void _SetMaterial(Renderer r, Material m)
 		{
 			if (null == r || null == m)
 				return;

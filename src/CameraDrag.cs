@@ -92,7 +92,7 @@ public class CameraDrag : MonoBehaviour
 		res = new Vector3();
 		Ray ray = camera.ScreenPointToRay(point);
 		RaycastHit hit;
-		if (Physics.Raycast(ray, out hit, Camera.mainCamera.far, (int)Control.instance.groundMask)) {
+		if (Physics.Raycast(ray, out hit, Camera.mainCamera.far, Control.instance.groundMask)) {
 			res = hit.point;
 			return true;
 		}

@@ -7,8 +7,7 @@ public class Clocks : MonoBehaviour {
 	public static long time;
 	
 	void Update () {
-		// Ticks are 100 ns, so dividing by 10,000,000 gives whole seconds.
-		time = DateTime.Now.Ticks/10000000;
+		time = DateTime.Now.Ticks / TimeSpan.TicksPerSecond;
 	}
 	
 	/// <summary>

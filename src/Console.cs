@@ -57,7 +57,7 @@ public class Console : MonoBehaviour {
 			// Only root objects are messaged; BroadcastMessage reaches their children, so each
 			// object receives it once.
 			if (go && go.transform.parent == null) {
-				go.gameObject.BroadcastMessage (functionName, ArgsList, SendMessageOptions.DontRequireReceiver);
+				go.BroadcastMessage (functionName, ArgsList, SendMessageOptions.DontRequireReceiver);
 				
 			}
 		}

@@ -125,7 +125,7 @@ public class ControlMoveTarget : MonoBehaviour {
 	/// digits is the number of decimal places: Round(2.46, 1) = Mathf.Round(24.6) / 10 = 2.5.
 	/// </summary>
 	public static float Round(float value, int digits) {
-		float mult = Mathf.Pow(10.0f, (float)digits);
+		float mult = Mathf.Pow(10.0f, digits);
 		return Mathf.Round(value * mult) / mult;
 	}
 }

@@ -73,11 +73,10 @@ public class ControlSelector : MonoBehaviour {
 		{
 			for (int i = 0; i < Entities.loadedEntities.Count; i++) {
 				GameObject obstacle = Entities.loadedEntities[i] as GameObject;
-				float radius = currentEntityRadius;
 			
 				if (obstacle != currentTarget) {
 					float distance = Vector3.Distance(obstacle.transform.position, instance.transform.position);
-					if (distance < radius)
+					if (distance < currentEntityRadius)
 						collided = true;
 				}
 			}

@@ -43,8 +43,7 @@ public class Game : MonoBehaviour
 		// Load Level
 		if(profileExists)
 		{
-			string sceneName = "main";
-			yield return StartCoroutine(ChangeScene(sceneName));
+			yield return StartCoroutine(ChangeScene("main"));
 		}
 		else
 		{

@@ -130,8 +130,7 @@ public class GuiActions : MonoBehaviour
 	/// </summary>
 	public static int GetSpeedUpPrice ()
 	{
-		int price = 0;
-		price = ControlSelector.instance.currentEntityState.timer / 300;
+		int price = ControlSelector.instance.currentEntityState.timer / 300;
 		if (price == 0) price = 1;
 		return price;
 	}

@@ -69,8 +69,7 @@ public class GuiMailbox : GuiWindow {
 			bool isOk = true;
 
 			foreach ( ItemPrice itemPrice in guiQuest.playerQuest.questType.requiredItems ) {
-				string count = string.Empty;
-				count = itemPrice.GetPlayerItem().count.ToString();
+				string count = itemPrice.GetPlayerItem().count.ToString();
 				// A held count below the required count is shown in red and disables the send
 				// button.
 				if ( itemPrice.count > itemPrice.GetPlayerItem().count ) {

@@ -105,7 +105,7 @@ public class Mailbox : MonoBehaviour
 		
 		// The bubble shows only the first required item; an empty list throws here.
 		GameObject bubbleItem = guiQuest.playerQuest.questType.requiredItems[0].GetItemType().InstantiateItem();
-		((GameItemDrop)bubbleItem.GetComponent<GameItemDrop>()).enabled = false;
+		bubbleItem.GetComponent<GameItemDrop>().enabled = false;
 		bubbleItem.transform.localScale = newBubble.transform.localScale / 1.5f;
 		bubbleItem.transform.parent = newBubble.transform;
 		bubbleItem.transform.localPosition = new Vector3(0, -0.4f, 0);

@@ -51,9 +51,7 @@ public class PlayerEntities : MonoBehaviour
 		if (frozen) {
 			entityData.AddField("frozen", true);
 		}
-		GameObject go = AddEntity(sender, entityData);
-		
-		return go;
+		return AddEntity(sender, entityData);
 	}
 
 	// Return all entities (in all scenes)

@@ -49,8 +49,6 @@ public class PlayerExperience : MonoBehaviour
 		float range = nextExperience - prevExperience;
 		float experienceValue = experience - prevExperience;
 		
-		float progress = experienceValue / range;
-		
-		return progress;
+		return experienceValue / range;
 	}
 }

@@ -48,8 +48,7 @@ public class TableBase: MonoBehaviour {
 		int i = 0;
 		foreach (var part in parts){
 
-			var price = GetPrice(part);
-			prices[i] = price;
+			prices[i] = GetPrice(part);
 
 			i ++;
 		}
